@@ -7,12 +7,12 @@ namespace Devart.Data.PostgreSql.ReportingServices
   internal class AnalysisParameterCollection : List<IDataParameter>, IDataParameterCollection, IEnumerable
   {
     /// <summary>
-    /// Returns the new count rather than the index, so adding to an empty collection returns 1.
+    /// Returns the index at which the parameter was added, as IList.Add does.
     /// </summary>
     public int Add(IDataParameter parameter)
     {
       base.Add(parameter);
-      return this.Count;
+      return this.Count - 1;
     }
   }
 }

@@ -14,8 +14,7 @@ namespace Devart.Data.PostgreSql.ReportingServices
       : base(command) {}
 
     /// <summary>
-    /// A failure during execution is rolled back and swallowed, so callers receive null instead of
-    /// an exception.
+    /// A failure during execution is rolled back and passed on to the caller.
     /// </summary>
     public override Microsoft.ReportingServices.DataProcessing.IDataReader ExecuteReader(Microsoft.ReportingServices.DataProcessing.CommandBehavior behavior)
     {
@@ -31,6 +30,7 @@ namespace Devart.Data.PostgreSql.ReportingServices
       catch
       {
         pgSqlCommand.Connection.Rollback();
+        throw;
       }
       return (Microsoft.ReportingServices.DataProcessing.IDataReader) dataReaderWrapper;
     }
