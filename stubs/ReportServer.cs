@@ -57,16 +57,16 @@ namespace Microsoft.ReportingServices.DataExtensions
     public abstract string LocalizedName { get; }
     public void Open() => UnderlyingConnection.Open();
     public void Close() => UnderlyingConnection.Close();
-    public virtual IDbCommand CreateCommand() => new CommandWrapperExtension(UnderlyingConnection.CreateCommand());
+    public abstract IDbCommand CreateCommand();
   }
 
-  public class CommandWrapperExtension : IDbCommand
+  public abstract class CommandWrapperExtension : IDbCommand
   {
-    public CommandWrapperExtension(System.Data.IDbCommand command) { UnderlyingCommand = command; }
+    protected CommandWrapperExtension(System.Data.IDbCommand command) { UnderlyingCommand = command; }
     public System.Data.IDbCommand UnderlyingCommand { get; }
     public string CommandText { get => UnderlyingCommand.CommandText; set => UnderlyingCommand.CommandText = value; }
     public CommandType CommandType { get => (CommandType) UnderlyingCommand.CommandType; set => UnderlyingCommand.CommandType = (System.Data.CommandType) value; }
-    public virtual IDataReader ExecuteReader(CommandBehavior behavior) => new DataReaderWrapper(UnderlyingCommand.ExecuteReader((System.Data.CommandBehavior) behavior));
+    public abstract IDataReader ExecuteReader(CommandBehavior behavior);
   }
 
   public class DataReaderWrapper : IDataReader

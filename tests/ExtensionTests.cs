@@ -35,9 +35,9 @@ namespace Devart.Data.PostgreSql.ReportingServices.Tests
       return rows;
     }
 
-    private static string[] Names(IDbCommand command)
+    private static string[] Names(IDataParameterCollection parameters)
     {
-      return ((IDbCommandAnalysis) command).GetParameters().Cast<IDataParameter>().Select(parameter => parameter.ParameterName).ToArray();
+      return parameters.Cast<IDataParameter>().Select(parameter => parameter.ParameterName).ToArray();
     }
 
     [Fact]
@@ -80,11 +80,11 @@ namespace Devart.Data.PostgreSql.ReportingServices.Tests
     {
       IDbCommand command = Command(Open(), "select :lo::int, :hi");
       IDataParameterCollection parameters = ((IDbCommandAnalysis) command).GetParameters();
-      Assert.Equal(new[] { "lo", "hi" }, parameters.Cast<IDataParameter>().Select(parameter => parameter.ParameterName));
+      Assert.Equal(new[] { "lo", "hi" }, Names(parameters));
       Assert.Empty(((PgSqlCommand) ((CommandWrapperExtension) command).UnderlyingCommand).Parameters);
       Assert.Equal(2, parameters.Add(parameters.Cast<IDataParameter>().First()));
       command.CommandType = CommandType.TableDirect;
-      Assert.Empty(Names(command));
+      Assert.Empty(Names(((IDbCommandAnalysis) command).GetParameters()));
     }
 
     [Fact]
@@ -98,7 +98,7 @@ namespace Devart.Data.PostgreSql.ReportingServices.Tests
         PgSqlCommand underlying = (PgSqlCommand) ((CommandWrapperExtension) command).UnderlyingCommand;
         PgSqlParameter held = new PgSqlParameter { ParameterName = "held" };
         underlying.Parameters.Add(held);
-        Assert.Equal(new[] { "a", "b" }, Names(command));
+        Assert.Equal(new[] { "a", "b" }, Names(((IDbCommandAnalysis) command).GetParameters()));
         Assert.Equal("\"rs_arguments\"", command.CommandText);
         Assert.Same(held, Assert.Single(underlying.Parameters));
       }
