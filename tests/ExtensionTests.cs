@@ -43,7 +43,9 @@ namespace Devart.Data.PostgreSql.ReportingServices.Tests
     [Fact]
     public void OpensWithTheReportCredentialsOnly()
     {
-      Assert.Equal("Devart.Data.PostgreSql", Open().LocalizedName);
+      PostgreSqlConnectionWrapper connection = Open();
+      Assert.Equal("Devart.Data.PostgreSql", connection.LocalizedName);
+      connection.Close();
       Assert.ThrowsAny<Exception>(() => Open("wrong"));
     }
 
@@ -63,6 +65,7 @@ namespace Devart.Data.PostgreSql.ReportingServices.Tests
       finally
       {
         Read(connection, "drop table if exists rs_committed");
+        connection.Close();
       }
     }
 
@@ -73,18 +76,21 @@ namespace Devart.Data.PostgreSql.ReportingServices.Tests
       Read(connection, "create temp table rs_rolled_back (id serial)");
       Assert.ThrowsAny<Exception>(() => Read(connection, "insert into rs_rolled_back default values; select 1 / 0"));
       Assert.Equal("count;0", Read(connection, "select count(*) from rs_rolled_back"));
+      connection.Close();
     }
 
     [Fact]
     public void ListsThePlaceholdersOfATextQuery()
     {
-      IDbCommand command = Command(Open(), "select :lo::int, :hi");
+      PostgreSqlConnectionWrapper connection = Open();
+      IDbCommand command = Command(connection, "select :lo::int, :hi");
       IDataParameterCollection parameters = ((IDbCommandAnalysis) command).GetParameters();
       Assert.Equal(new[] { "lo", "hi" }, Names(parameters));
       Assert.Empty(((PgSqlCommand) ((CommandWrapperExtension) command).UnderlyingCommand).Parameters);
       Assert.Equal(2, parameters.Add(parameters.Cast<IDataParameter>().First()));
       command.CommandType = CommandType.TableDirect;
       Assert.Empty(Names(((IDbCommandAnalysis) command).GetParameters()));
+      connection.Close();
     }
 
     [Fact]
@@ -105,6 +111,7 @@ namespace Devart.Data.PostgreSql.ReportingServices.Tests
       finally
       {
         Read(connection, "drop function rs_arguments");
+        connection.Close();
       }
     }
   }
