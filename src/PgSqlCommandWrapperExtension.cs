@@ -89,18 +89,24 @@ namespace Devart.Data.PostgreSql.ReportingServices
       // becomes "get_sales"; the original text is put back afterwards.
       if (commandText.Length >= 2 && (int) commandText[0] == 34 && (int) commandText[commandText.Length - 1] == 34)
         underlyingCommand.CommandText = commandText.Substring(1, commandText.Length - 2);
-      PgSqlCommandBuilder.DeriveParameters(underlyingCommand);
-      if (underlyingCommand.CommandText != commandText)
-        underlyingCommand.CommandText = commandText;
-      foreach (PgSqlParameter parameter in underlyingCommand.Parameters)
+      try
       {
-        if (parameter.Direction == ParameterDirection.Input || parameter.Direction == ParameterDirection.InputOutput)
-          arrayList1.Add((object) parameter);
+        PgSqlCommandBuilder.DeriveParameters(underlyingCommand);
+        foreach (PgSqlParameter parameter in underlyingCommand.Parameters)
+        {
+          if (parameter.Direction == ParameterDirection.Input || parameter.Direction == ParameterDirection.InputOutput)
+            arrayList1.Add((object) parameter);
+        }
       }
-      // Removes the derived parameters and restores the saved ones in their original order.
-      underlyingCommand.Parameters.Clear();
-      foreach (PgSqlParameter parameter in arrayList2)
-        underlyingCommand.Parameters.Add(parameter);
+      finally
+      {
+        if (underlyingCommand.CommandText != commandText)
+          underlyingCommand.CommandText = commandText;
+        // Removes the derived parameters and restores the saved ones in their original order.
+        underlyingCommand.Parameters.Clear();
+        foreach (PgSqlParameter parameter in arrayList2)
+          underlyingCommand.Parameters.Add(parameter);
+      }
       return arrayList1;
     }
   }
