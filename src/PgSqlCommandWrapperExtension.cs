@@ -87,7 +87,7 @@ namespace Devart.Data.PostgreSql.ReportingServices
       string commandText = underlyingCommand.CommandText;
       // Strips one pair of enclosing double quotes before deriving, for example "\"get_sales\""
       // becomes "get_sales"; the original text is put back afterwards.
-      if (commandText.Length >= 2 && (int) commandText[0] == 34 && (int) commandText[commandText.Length - 1] == 34)
+      if (commandText.Length >= 2 && commandText[0] == '"' && commandText[commandText.Length - 1] == '"')
         underlyingCommand.CommandText = commandText.Substring(1, commandText.Length - 2);
       try
       {
