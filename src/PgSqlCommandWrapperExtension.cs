@@ -77,12 +77,12 @@ namespace Devart.Data.PostgreSql.ReportingServices
       PgSqlCommand underlyingCommand = (PgSqlCommand) this.UnderlyingCommand;
       if (underlyingCommand.CommandType != System.Data.CommandType.StoredProcedure)
         return (ArrayList) null;
-      ArrayList arrayList1 = new ArrayList();
+      ArrayList inputParameters = new ArrayList();
       // Keeps the caller's parameters so they can be restored once the derived ones are no longer
       // needed.
-      ArrayList arrayList2 = new ArrayList(underlyingCommand.Parameters.Count);
+      ArrayList savedParameters = new ArrayList(underlyingCommand.Parameters.Count);
       foreach (PgSqlParameter parameter in underlyingCommand.Parameters)
-        arrayList2.Add((object) parameter);
+        savedParameters.Add((object) parameter);
       underlyingCommand.Parameters.Clear();
       string commandText = underlyingCommand.CommandText;
       // Strips one pair of enclosing double quotes before deriving, for example "\"get_sales\""
@@ -95,7 +95,7 @@ namespace Devart.Data.PostgreSql.ReportingServices
         foreach (PgSqlParameter parameter in underlyingCommand.Parameters)
         {
           if (parameter.Direction == ParameterDirection.Input || parameter.Direction == ParameterDirection.InputOutput)
-            arrayList1.Add((object) parameter);
+            inputParameters.Add((object) parameter);
         }
       }
       finally
@@ -104,10 +104,10 @@ namespace Devart.Data.PostgreSql.ReportingServices
           underlyingCommand.CommandText = commandText;
         // Removes the derived parameters and restores the saved ones in their original order.
         underlyingCommand.Parameters.Clear();
-        foreach (PgSqlParameter parameter in arrayList2)
+        foreach (PgSqlParameter parameter in savedParameters)
           underlyingCommand.Parameters.Add(parameter);
       }
-      return arrayList1;
+      return inputParameters;
     }
   }
 }
