@@ -20,10 +20,10 @@ namespace Devart.Data.PostgreSql.ReportingServices
     {
       PgSqlCommand pgSqlCommand = (PgSqlCommand) this.UnderlyingCommand;
       pgSqlCommand.Connection.BeginTransaction();
-      DataReaderWrapper dataReaderWrapper = (DataReaderWrapper) null;
+      DataReaderWrapper dataReaderWrapper = null;
       try
       {
-        dataReaderWrapper = new DataReaderWrapper((System.Data.IDataReader) pgSqlCommand.ExecuteReader());
+        dataReaderWrapper = new DataReaderWrapper(pgSqlCommand.ExecuteReader());
         // The commit comes right after the reader opens, before any rows are read by the caller.
         pgSqlCommand.Connection.Commit();
       }
@@ -32,12 +32,12 @@ namespace Devart.Data.PostgreSql.ReportingServices
         pgSqlCommand.Connection.Rollback();
         throw;
       }
-      return (Microsoft.ReportingServices.DataProcessing.IDataReader) dataReaderWrapper;
+      return dataReaderWrapper;
     }
 
     public Microsoft.ReportingServices.DataProcessing.IDataParameterCollection GetParameters()
     {
-      Microsoft.ReportingServices.DataProcessing.IDataParameterCollection parameterCollection = (Microsoft.ReportingServices.DataProcessing.IDataParameterCollection) new AnalysisParameterCollection();
+      Microsoft.ReportingServices.DataProcessing.IDataParameterCollection parameterCollection = new AnalysisParameterCollection();
       PgSqlCommand underlyingCommand = (PgSqlCommand) this.UnderlyingCommand;
       if (this.CommandType == Microsoft.ReportingServices.DataProcessing.CommandType.Text)
       {
@@ -47,7 +47,7 @@ namespace Devart.Data.PostgreSql.ReportingServices
         underlyingCommand.ParameterCheck = false;
         foreach (PgSqlParameter parameter in underlyingCommand.Parameters)
         {
-          Microsoft.ReportingServices.DataProcessing.IDataParameter dataParameter = (Microsoft.ReportingServices.DataProcessing.IDataParameter) new AnalysisParameterWrapper((System.Data.IDataParameter) parameter);
+          Microsoft.ReportingServices.DataProcessing.IDataParameter dataParameter = new AnalysisParameterWrapper(parameter);
           dataParameter.ParameterName = parameter.ParameterName;
           parameterCollection.Add(dataParameter);
         }
@@ -61,8 +61,7 @@ namespace Devart.Data.PostgreSql.ReportingServices
           return parameterCollection;
         foreach (System.Data.IDataParameter parameter in this.GetStoredProcedureParameters())
         {
-          Microsoft.ReportingServices.DataProcessing.IDataParameter dataParameter = (Microsoft.ReportingServices.DataProcessing.IDataParameter) new AnalysisParameterWrapper(parameter);
-          parameterCollection.Add(dataParameter);
+          parameterCollection.Add(new AnalysisParameterWrapper(parameter));
         }
       }
       return parameterCollection;
@@ -76,13 +75,13 @@ namespace Devart.Data.PostgreSql.ReportingServices
     {
       PgSqlCommand underlyingCommand = (PgSqlCommand) this.UnderlyingCommand;
       if (underlyingCommand.CommandType != System.Data.CommandType.StoredProcedure)
-        return (ArrayList) null;
+        return null;
       ArrayList inputParameters = new ArrayList();
       // Keeps the caller's parameters so they can be restored once the derived ones are no longer
       // needed.
       ArrayList savedParameters = new ArrayList(underlyingCommand.Parameters.Count);
       foreach (PgSqlParameter parameter in underlyingCommand.Parameters)
-        savedParameters.Add((object) parameter);
+        savedParameters.Add(parameter);
       underlyingCommand.Parameters.Clear();
       string commandText = underlyingCommand.CommandText;
       // Strips one pair of enclosing double quotes before deriving, for example "\"get_sales\""
@@ -95,7 +94,7 @@ namespace Devart.Data.PostgreSql.ReportingServices
         foreach (PgSqlParameter parameter in underlyingCommand.Parameters)
         {
           if (parameter.Direction == ParameterDirection.Input || parameter.Direction == ParameterDirection.InputOutput)
-            inputParameters.Add((object) parameter);
+            inputParameters.Add(parameter);
         }
       }
       finally

@@ -78,7 +78,7 @@ namespace Devart.Data.PostgreSql.ReportingServices
     /// </summary>
     public override IDbCommand CreateCommand()
     {
-      return (IDbCommand) new PgSqlCommandWrapperExtension(this.UnderlyingConnection.CreateCommand());
+      return new PgSqlCommandWrapperExtension(this.UnderlyingConnection.CreateCommand());
     }
   }
 }
